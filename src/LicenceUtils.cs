@@ -298,13 +298,13 @@ namespace TextToSpeechConverter
                     {
                         // check if we need to show the property
                         if (System.Attribute.GetCustomAttribute(property, typeof(ShowInLicenseInfoAttribute))
-                            is ShowInLicenseInfoAttribute _showInLicenseInfo && _showInLicenseInfo.ShowInLicenseInfo)
+                            is ShowInLicenseInfoAttribute showInLicenseInfo && showInLicenseInfo.ShowInLicenseInfo)
                         {
                             // get value of the property
                             propertyValue = property.GetValue(Program.License, null);
 
                             // display as
-                            resultString.Append(_showInLicenseInfo.DisplayAs);
+                            resultString.Append(showInLicenseInfo.DisplayAs);
                             resultString.Append(": ");
 
                             // string value
@@ -313,7 +313,7 @@ namespace TextToSpeechConverter
                                 // A format type not listed below keeps the propertyDisplayValue
                                 // from the previous property, because the variable is declared
                                 // outside the loop.
-                                switch (_showInLicenseInfo.DataFormatType)
+                                switch (showInLicenseInfo.DataFormatType)
                                 {
                                     case ShowInLicenseInfoAttribute.FormatType.Upper:
                                         propertyDisplayValue = propertyValue.ToString().ToUpper();
